@@ -82,8 +82,7 @@ namespace Talvebex.Dorvelia.Wrote.This
                 try
                 {
                     StreamWriter sw = File.AppendText(filename);
-                    // The hour is 12-hour with no AM/PM marker.
-                    sw.WriteLine(dt.ToString("MM/dd/yyyy hh:mm:ss") + "\t" + message);
+                    sw.WriteLine(dt.ToString("MM/dd/yyyy HH:mm:ss") + "\t" + message);
                     sw.Flush();
                     sw.Close();
                 }

@@ -22,8 +22,13 @@ check "key in any case, quotes stripped, first entry only" '[ "$(cat $t/out)" = 
 pls '[playlist]\nNumberOfEntries=0\n'; run /dev/null
 check "playlist error, also for an empty file; the log appends" \
   '[ $box = 1 ] && [ ! -s $t/out ] && [ $(grep -c "Stream not found$" $log) = 2 ]'
+# In a zone where it is now 15:xx, so a 12-hour clock would log 03
+k=$(( (39 - 10#$(date -u +%H)) % 24 )); [ $k -gt 14 ] && k=$((k - 24))
+export TZ=Etc/GMT$([ $k -ge 0 ] && echo -$k || echo +$((-k)))
 rm -f $log; run
-check "about box" '[ $box = 1 ] && grep -q "About box$" $log'
+check "about box, logged with the date and 24-hour time" \
+  '[ $box = 1 ] && grep -q "^$(date "+%m/%d/%Y %H"):..:..	About box$" $log'
+unset TZ
 rm -f $log; run $t/missing.pls
 check "missing playlist" '[ $box = 1 ] && grep -q FileNotFoundException $log'
 P=/usr/bin:/bin pls 'File1=http://127.0.0.1/x\n'
