@@ -24,7 +24,7 @@ namespace Talvebex.Dorvelia.Wrote.This
                         {
                             // Keys are compared lowercased, so "File1=" and "FILE1=" both match;
                             // only the first entry is used.
-                            if (line.ToLower().StartsWith("file1="))
+                            if (line.ToLowerInvariant().StartsWith("file1="))
                             {
                                 string url = line.Split(new char[] { '=' }, 2)[1];
                                 plsFound = true;
@@ -81,10 +81,11 @@ namespace Talvebex.Dorvelia.Wrote.This
 
                 try
                 {
-                    StreamWriter sw = File.AppendText(filename);
-                    sw.WriteLine(dt.ToString("MM/dd/yyyy HH:mm:ss") + "\t" + message);
-                    sw.Flush();
-                    sw.Close();
+                    using (StreamWriter sw = File.AppendText(filename))
+                    {
+                        sw.WriteLine(dt.ToString("MM/dd/yyyy HH:mm:ss") + "\t" + message);
+                        sw.Flush();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -17,8 +17,8 @@ check() { if eval "$2"; then pass=$((pass+1)); else fail=$((fail+1)); echo "FAIL
 
 pls '[playlist]\nFile1=http://127.0.0.1:8000/live\nFile2=http://127.0.0.1:8000/b\n'
 check "open a playlist" '[ "$(cat $t/out)" = http://127.0.0.1:8000/live ] && [ $box = 0 ] && [ ! -e $log ]'
-pls 'file1="http://127.0.0.1/a b"\nFILE1=http://127.0.0.1/second\n'
-check "key in any case, quotes stripped, first entry only" '[ "$(cat $t/out)" = "http://127.0.0.1/a b" ]'
+LANG=tr_TR.UTF-8 pls 'FILE1="http://127.0.0.1/a b"\nfile1=http://127.0.0.1/second\n'
+check "key in any case, also in a Turkish locale, quotes stripped, first entry only" '[ "$(cat $t/out)" = "http://127.0.0.1/a b" ]'
 pls '[playlist]\nNumberOfEntries=0\n'; run /dev/null
 check "playlist error, also for an empty file; the log appends" \
   '[ $box = 1 ] && [ ! -s $t/out ] && [ $(grep -c "Stream not found$" $log) = 2 ]'
