@@ -46,7 +46,7 @@ namespace Talvebex.Dorvelia.Wrote.This
                 else // About box
                 {
                     log("About box");
-                    MessageBox.Show("About OpenPlsInWMP " + Application.ProductVersion.ToString() + ":\n\n" +
+                    MessageBox.Show("About OpenPlsInWMP " + Application.ProductVersion + ":\n\n" +
                         "This program is designed to convert PLS links or files so they can be played in Windows Media Player.\n\n" +
                         "It shouldn't be run manually; it wakes up whenever you click on a PLS link or file.\n\n" +
                         "Written by Talvebex Dorvelia\nhttp://blog.example/author", "Open PLS In WMP");
@@ -89,7 +89,7 @@ namespace Talvebex.Dorvelia.Wrote.This
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
             }
             catch
