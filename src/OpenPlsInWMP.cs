@@ -84,7 +84,6 @@ namespace Talvebex.Dorvelia.Wrote.This
                     using (StreamWriter sw = File.AppendText(filename))
                     {
                         sw.WriteLine(dt.ToString("MM/dd/yyyy HH:mm:ss") + "\t" + message);
-                        sw.Flush();
                     }
                 }
                 catch (Exception ex)
